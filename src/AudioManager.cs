@@ -445,11 +445,12 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Volume is set straight to 0 and to bgmMaxVol after the loops, because deltaTime steps
+    /// Volume is set straight to 0 and to _targetVol after the loops, because deltaTime steps
     /// overshoot. For example, with _time 2 at 60 fps, each frame moves the volume by about 0.0083.
     /// </summary>
     IEnumerator ChangeBgmWithFadeCorou(AudioClip _newBGM, float _time)
     {
+        float _targetVol = musicToggle.isOn ? bgmMaxVol : 0;
         if (bgmPlayer.volume != 0)
         {
             while (bgmPlayer.volume > 0)
@@ -464,25 +465,24 @@ public class AudioManager : MonoBehaviour
         bgmPlayer.Stop();
         bgmPlayer.clip = _newBGM;
 
-        // A null clip leaves the player stopped and restores full volume, so a later Play is
-        // audible.
+        // A null clip leaves the player stopped and restores the music toggle's volume, so a later
+        // Play is audible unless the music is off.
         if (_newBGM == null)
         {
-            bgmPlayer.volume = bgmMaxVol;
+            bgmPlayer.volume = _targetVol;
             yield break;
         }
 
-        // The fade-in always goes up to bgmMaxVol, which restores music even if the player had
-        // muted it.
+        // The fade-in goes up to the music toggle's volume, so muted music stays silent.
         bgmPlayer.Play();
 
-        while (bgmPlayer.volume < bgmMaxVol)
+        while (bgmPlayer.volume < _targetVol)
         {
             bgmPlayer.volume += Time.deltaTime / _time;
 
             yield return null;
         }
 
-        bgmPlayer.volume = bgmMaxVol;
+        bgmPlayer.volume = _targetVol;
     }
 }

@@ -76,9 +76,7 @@ public class Cheat : MonoBehaviour
         foreach (BumperCat _cat in CatManager.instance.GetAllBumperCats())
         {
             _cat.owned = 1;
-            // This writes four fields per cat, but LoadData reads the third field as owned, so it
-            // reads maxProgress as ownership here.
-            catPlayerPref += _cat.id + "," + _cat.currentProgress + "," + _cat.maxProgress + "," + _cat.owned + "|";
+            catPlayerPref += _cat.id + "," + _cat.currentProgress + "," + _cat.owned + "|";
             CatManager.instance.AddCatToAlert(_cat.id);
         }
         PlayerPrefs.SetString("cats", catPlayerPref);

@@ -28,10 +28,10 @@ public class CriticalHitSpot : MonoBehaviour
 
                 opponent.RegisterHitByPlayer(bumperCatRef.playerNumber);
                 opponent.PlayAnimNo(2);
-                // When the owner is a bot, the opponent's target is set to the opponent itself.
+                // When the owner is a bot, it turns on the opponent that hit it.
                 if (bumperCatRef.isEnemy)
                 {
-                    opponent.target = opponent;
+                    bumperCatRef.target = opponent;
                 }
 
                 // The shared crit sound plays only if the player's cat is involved. A clash

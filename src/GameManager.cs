@@ -580,7 +580,7 @@ public class GameManager : MonoBehaviour {
         SaveData ();
     }
     public void UseCoin(int _amount){
-        coin += _amount;
+        coin -= _amount;
         RefreshUI ();
         SaveData();
     }
@@ -929,7 +929,7 @@ public class GameManager : MonoBehaviour {
             return;
         }
         matchEnded = true;
-        StartCoroutine(ShowResultUI(_win));
+        StartCoroutine(_win || rematchAdWatched ? ShowResultUI(_win) : AttemptToSaveCatWithAds());
 
     }
 
@@ -1552,16 +1552,16 @@ public class GameManager : MonoBehaviour {
             ToggleRateUsUi (CanShowRateApp ());
         }
     }
-    public void AddNotification(bool _showInstantly, string _header, string _info , Sprite _sprite = null){
+    public void AddNotification(bool unlockCat, string entryDesc, string entryProg , Sprite _entrySprite = null){
 
         GameObject _notiObj = GetPooledNotificationObject ();
         if (_notiObj != null) {
             NotificationObject _notiScript = _notiObj.GetComponent<NotificationObject> ();
-            _notiScript.notiText.text = string.Format ("{0}\n<color=green>{1}</color>", _header, _info);
-            if(_sprite != null){
-                _notiScript.notiImage.sprite = _sprite;
+            _notiScript.notiText.text = string.Format ("{0}\n<color=green>{1}</color>", entryDesc, entryProg);
+            if(_entrySprite != null){
+                _notiScript.notiImage.sprite = _entrySprite;
             }
-            if (_showInstantly) {
+            if (unlockCat) {
                 _notiObj.SetActive (true);
                 AudioManager.instance.PlayNotiSFX ();
             } else {

@@ -368,6 +368,7 @@ public class ShopManager : MonoBehaviour {
 				UpdateShopCat();
 				UpdateSpotlightCatInfo();
 				selectableCatArray[currentCatIndex].localScale = spotlightScale;
+				canSwipe = true;
 				GameManager.instance.SetCurrentScene("SKINSHOP");
 				break;
 
