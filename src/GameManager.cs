@@ -829,7 +829,7 @@ public class GameManager : MonoBehaviour {
             if (inMatchBumperCat [i].isEnemy) {
                 if (!inMatchBumperCat [i].isEliminated 
                     && inMatchBumperCat [i].agent.enabled) {
-                    GetTargetForEnemyBumperCat (inMatchBumperCat [i]);
+                    inMatchBumperCat [i].target = GetTargetForEnemyBumperCat (inMatchBumperCat [i]);
                 }
             } else if (inMatchBumperCat [i].isMainCharacter) {
                 if (!inMatchBumperCat [i].isEliminated 

@@ -314,6 +314,7 @@ public class ShopManager : MonoBehaviour {
 	}
 
 	public void Initialize() {
+		LoadData();
 		InitIAP();
 
 		spotlightScale = defaultScale * highlightedScaleFactor;
