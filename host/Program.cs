@@ -176,8 +176,8 @@ public static class Program
     }
 
     /// <summary>
-    /// The screen as text: active texts, input fields, toggles, buttons and bars (not what sits
-    /// under a disabled canvas), the newly opened address, what each audio source played since.
+    /// The screen as text: open panels, active texts, input fields, toggles, buttons and bars (not
+    /// what sits under a disabled canvas), the newly opened address, what each source played since.
     /// </summary>
     static string Show()
     {
@@ -185,6 +185,10 @@ public static class Program
         GameObject[] all = Engine.Objects.ToArray();
         foreach (GameObject go in all.Where(_go => _go.activeInHierarchy && !Hidden(_go.transform)))
         {
+            if (go.name.EndsWith("Panel") || go.name.EndsWith("UI") && go.name != "floatingUI")
+            {
+                lines.Add(go.name + " (panel)");
+            }
             foreach (Component c in go.GetComponents<Component>())
             {
                 string shown = c switch

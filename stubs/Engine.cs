@@ -278,14 +278,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Log prints only when verbose is set (stand-in); warnings and errors always print.
+    /// Prints to the console.
     /// </summary>
     public static class Debug
     {
-        public static bool verbose;
         public static bool isDebugBuild => false;
 
-        public static void Log(object _message) { if (verbose) Console.WriteLine("[log] " + _message); }
+        public static void Log(object _message) { Console.WriteLine("[log] " + _message); }
         public static void LogWarning(object _message) { Console.WriteLine("[warn] " + _message); }
         public static void LogError(object _message) { Console.WriteLine("[error] " + _message); }
     }
