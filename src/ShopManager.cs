@@ -1086,6 +1086,7 @@ public class ShopManager : MonoBehaviour {
 			}
 		}
 		SaveData();
+		CatManager.instance.SaveData();
 	}
 	//===============IAP RELATED===============
 }
