@@ -45,7 +45,7 @@ public static class Program
         return 0;
     }
 
-    static string Command(string[] _words, string _line)
+    public static string Command(string[] _words, string _line)
     {
         switch (_words[0])
         {
