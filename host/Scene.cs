@@ -28,7 +28,7 @@ public static class Scene
         "unlockWithCoinCostText>unlockWithCoinButton unlockWithIAPCostText>unlockWithIAPButton unlockWithPackCostText>unlockWithPackButton " +
         "removeInterstitialButton,restorePurchaseButton>coinPageUI removeInterstitialPriceText>removeInterstitialButton watchAdEarnCoinButton,watchAdEarnCoinText>watchAdEarnCoinContainer " +
         "starPackButton,starPackPriceText>starPackContainer allAccessPackButton,allAccessPriceText>allAccessContainer " +
-        "soundToggle,musicToggle,versionText>audioSettingsUI mapModifierInput,mapProgressInput,coinModifierInput,fpsText>cheatInterface";
+        "soundToggle,musicToggle>audioSettingsUI mapModifierInput,mapProgressInput,coinModifierInput,fpsText>cheatInterface";
 
     static Dictionary<string, string> parentOf;
     static Dictionary<string, Transform> headerRoot;
