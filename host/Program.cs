@@ -213,7 +213,7 @@ public static class Program
         }
         foreach (AudioSource source in all.SelectMany(_go => _go.GetComponents<AudioSource>()).Where(_s => _s.played.Count > 0))
         {
-            lines.Add("played " + source.name + ": " + string.Join(", ", source.played.Select(_c => _c.name)));
+            lines.Add("played " + source.name + (source.volume == 0 ? " (muted)" : "") + ": " + string.Join(", ", source.played.Select(_c => _c.name)));
             source.played.Clear();
         }
         return string.Join("\n", lines);

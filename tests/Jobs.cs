@@ -491,6 +491,6 @@ public class Jobs : Play
         Assert.Equal(0f, splash.childAS.volume);
         Assert.Equal("splashSFX", splash.childAS.played.Single().name);
         splash.ChildPlayGoSFX();
-        Assert.Contains("played sfxPlayer: goSFX", Show());
+        Assert.Contains("played sfxPlayer (muted): goSFX", Show());
     }
 }
