@@ -8,9 +8,6 @@ namespace UnityEngine.AI
         Vector3 target;
 
         public float speed { get; set; } = 3.5f;
-        public bool isStopped { get; set; }
-
-        public Vector3 destination { get => hasDestination ? target : transform.position; set => SetDestination(value); }
 
         public bool SetDestination(Vector3 _target)
         {
@@ -24,7 +21,7 @@ namespace UnityEngine.AI
         /// </summary>
         internal void Move(float _dt)
         {
-            if (!hasDestination || isStopped) return;
+            if (!hasDestination) return;
             Vector3 pos = transform.position;
             Vector3 next = Vector3.MoveTowards(new Vector3(pos.x, 0, pos.z), new Vector3(target.x, 0, target.z), speed * _dt);
             transform.position = new Vector3(next.x, pos.y, next.z);

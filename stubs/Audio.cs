@@ -5,11 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AudioClip : Object
-    {
-        /// <summary>Settable stand-in, in seconds.</summary>
-        public float length { get; set; }
-    }
+    public class AudioClip : Object { }
 
     public class AudioListener : Behaviour { }
 
@@ -17,18 +13,16 @@ namespace UnityEngine
     {
         public float volume { get; set; } = 1f;
         public AudioClip clip { get; set; }
-        public bool isPlaying { get; private set; }
 
         /// <summary>Stand-in: every clip Play/PlayOneShot played; a null clip is ignored.</summary>
         [NonSerialized] public List<AudioClip> played = new List<AudioClip>();
 
         public void Play()
         {
-            isPlaying = clip != null;
             if (clip != null) played.Add(clip);
         }
 
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
 
         public void PlayOneShot(AudioClip _clip)
         {

@@ -44,7 +44,7 @@ namespace UnityEngine
             foreach (Component c in components.ToArray())
             {
                 if (c.destroyed || !c.gameObject.activeInHierarchy) continue;
-                if (c is Rigidbody rb && !rb.isKinematic)
+                if (c is Rigidbody rb)
                 {
                     rb.velocity *= Math.Max(0f, 1f - rb.drag * FrameTime);
                     rb.transform.position += rb.velocity * FrameTime;
@@ -285,7 +285,6 @@ namespace UnityEngine
         public static bool isDebugBuild => false;
 
         public static void Log(object _message) { Console.WriteLine("[log] " + _message); }
-        public static void LogWarning(object _message) { Console.WriteLine("[warn] " + _message); }
         public static void LogError(object _message) { Console.WriteLine("[error] " + _message); }
     }
 }

@@ -4,13 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -33,7 +32,7 @@ namespace UnityEngine
         /// <summary>Stand-in: one finger down from now on; mousePosition follows it.</summary>
         public static void SetTouch(Vector2 _position, TouchPhase _phase)
         {
-            touch = new Touch { fingerId = 0, position = _position, phase = _phase };
+            touch = new Touch { position = _position, phase = _phase };
             touching = true;
             mousePosition = _position;
         }

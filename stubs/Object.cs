@@ -26,7 +26,6 @@ namespace UnityEngine
 
         public static bool operator ==(Object _a, Object _b) => Dead(_a) || Dead(_b) ? Dead(_a) && Dead(_b) : ReferenceEquals(_a, _b);
         public static bool operator !=(Object _a, Object _b) => !(_a == _b);
-        public static implicit operator bool(Object _o) => !Dead(_o);
         public override bool Equals(object _o) => _o is Object o ? this == o : _o == null && destroyed;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -152,8 +151,6 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string _name)
         {
             name = _name;
@@ -203,19 +200,6 @@ namespace UnityEngine
             var list = new List<T>();
             foreach (Component c in components) if (c is T t) list.Add(t);
             return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool _includeInactive = false)
-        {
-            if (!_includeInactive && !activeInHierarchy) return default;
-            T found = GetComponent<T>();
-            if (found != null) return found;
-            foreach (Transform child in transform.children)
-            {
-                found = child.gameObject.GetComponentInChildren<T>(_includeInactive);
-                if (found != null) return found;
-            }
-            return default;
         }
 
         internal void Attach(Component _c)
@@ -282,9 +266,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
-        public bool CompareTag(string _tag) => gameObject.CompareTag(_tag);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 

@@ -5,12 +5,12 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Impulse = 1 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionY = 4, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionY = 4, FreezeRotation = 112
     }
 
     public class Rigidbody : Component
@@ -18,25 +18,19 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
-        public void AddForce(Vector3 _force, ForceMode _mode = ForceMode.Force)
+        /// <summary>Impulse, the one mode: the velocity changes at once by force / mass.</summary>
+        public void AddForce(Vector3 _force, ForceMode _mode)
         {
-            switch (_mode)
-            {
-                case ForceMode.Force: velocity += _force / mass * Engine.FrameTime; break;
-                case ForceMode.Impulse: velocity += _force / mass; break;
-                case ForceMode.VelocityChange: velocity += _force; break;
-            }
+            velocity += _force / mass;
         }
     }
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
     }
 
@@ -45,6 +39,5 @@ namespace UnityEngine
         internal Collision(GameObject _other) { gameObject = _other; }
 
         public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
     }
 }

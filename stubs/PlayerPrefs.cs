@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static string GetString(string _key) => GetString(_key, "");
         public static string GetString(string _key, string _defaultValue) => data.TryGetValue(_key, out string v) ? v : _defaultValue;
-        public static bool HasKey(string _key) => data.ContainsKey(_key);
 
         public static void SetString(string _key, string _value)
         {

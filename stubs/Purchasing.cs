@@ -7,7 +7,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable }
 
-    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum InitializationFailureReason { }
 
     public enum PurchaseFailureReason { PaymentDeclined }
 
@@ -73,7 +73,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController _controller, IExtensionProvider _extensions);
-        void OnInitializeFailed(InitializationFailureReason _error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs _purchaseEvent);
         void OnPurchaseFailed(Product _product, PurchaseFailureReason _failureReason);
     }

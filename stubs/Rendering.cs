@@ -31,10 +31,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        float? aspectSet;
-
-        /// <summary>Screen width over height unless set.</summary>
-        public float aspect { get => aspectSet ?? (float)Screen.width / Screen.height; set => aspectSet = value; }
+        /// <summary>Screen width over height.</summary>
+        public float aspect => (float)Screen.width / Screen.height;
         public RenderTexture targetTexture { get; set; }
     }
 
@@ -42,7 +40,6 @@ namespace UnityEngine
     {
         [NonSerialized] bool ownMaterial;
 
-        public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; }
 
         /// <summary>

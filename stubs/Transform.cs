@@ -36,11 +36,9 @@ namespace UnityEngine
             set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 forward => rotation * Vector3.forward;
 
-        public Transform parent { get => parentT; set => SetParent(value, true); }
+        public Transform parent => parentT;
         public int childCount => children.Count;
         public Transform GetChild(int _index) => children[_index];
 
@@ -91,11 +89,6 @@ namespace UnityEngine
             localPosition = _from.localPosition;
             localRotation = _from.localRotation;
             localScale = _from.localScale;
-            if (this is RectTransform r && _from is RectTransform f)
-            {
-                r.sizeDelta = f.sizeDelta;
-                r.pivot = f.pivot;
-            }
         }
     }
 
@@ -104,8 +97,8 @@ namespace UnityEngine
     /// </summary>
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; } = new Vector2(100, 100);
+        public Vector2 pivot { get; } = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -124,8 +117,6 @@ namespace UnityEngine
 
         public float xMin => x;
         public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
     }
 
     /// <summary>

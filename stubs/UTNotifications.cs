@@ -10,7 +10,6 @@ namespace UTNotifications
         public class Scheduled
         {
             public int id, seconds;
-            public string title, text;
         }
 
         public static Manager Instance { get; } = new Manager();
@@ -39,7 +38,7 @@ namespace UTNotifications
             IDictionary<string, string> _userData, string _notificationProfile, int _badgeNumber, ICollection<string> _buttons)
         {
             scheduled.RemoveAll(_n => _n.id == _id);
-            scheduled.Add(new Scheduled { id = _id, seconds = _triggerInSeconds, title = _title, text = _text });
+            scheduled.Add(new Scheduled { id = _id, seconds = _triggerInSeconds });
         }
     }
 }

@@ -11,25 +11,15 @@ namespace UnityEngine
         public Vector2(float _x, float _y) { x = _x; y = _y; }
 
         public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
-        public static Vector2 up => new Vector2(0, 1);
-        public static Vector2 right => new Vector2(1, 0);
 
         public float sqrMagnitude => x * x + y * y;
         public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-        public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-        public void Normalize() { this = normalized; }
 
         public static Vector2 Lerp(Vector2 _a, Vector2 _b, float _t) { _t = Mathf.Clamp01(_t); return _a + (_b - _a) * _t; }
-        public static float Distance(Vector2 _a, Vector2 _b) => (_a - _b).magnitude;
-        public static Vector2 MoveTowards(Vector2 _from, Vector2 _to, float _maxDelta) => Vector3.MoveTowards(_from, _to, _maxDelta);
 
         public static Vector2 operator +(Vector2 _a, Vector2 _b) => new Vector2(_a.x + _b.x, _a.y + _b.y);
         public static Vector2 operator -(Vector2 _a, Vector2 _b) => new Vector2(_a.x - _b.x, _a.y - _b.y);
-        public static Vector2 operator -(Vector2 _a) => new Vector2(-_a.x, -_a.y);
         public static Vector2 operator *(Vector2 _a, float _f) => new Vector2(_a.x * _f, _a.y * _f);
-        public static Vector2 operator *(float _f, Vector2 _a) => _a * _f;
-        public static Vector2 operator /(Vector2 _a, float _f) => new Vector2(_a.x / _f, _a.y / _f);
         public static bool operator ==(Vector2 _a, Vector2 _b) => (_a - _b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector2 _a, Vector2 _b) => !(_a == _b);
         public static implicit operator Vector3(Vector2 _v) => new Vector3(_v.x, _v.y, 0);
@@ -165,11 +155,9 @@ namespace UnityEngine
         public Color(float _r, float _g, float _b, float _a = 1f) { r = _r; g = _g; b = _b; a = _a; }
 
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color blue => new Color(0, 0, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static Color Lerp(Color _a, Color _b, float _t)
         {
@@ -177,8 +165,6 @@ namespace UnityEngine
             return new Color(_a.r + (_b.r - _a.r) * _t, _a.g + (_b.g - _a.g) * _t, _a.b + (_b.b - _a.b) * _t, _a.a + (_b.a - _a.a) * _t);
         }
 
-        public static bool operator ==(Color _a, Color _b) => _a.Equals(_b);
-        public static bool operator !=(Color _a, Color _b) => !_a.Equals(_b);
         public override bool Equals(object _o) => _o is Color c && r == c.r && g == c.g && b == c.b && a == c.a;
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
     }
@@ -189,23 +175,14 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
 
-        public static float Abs(float _f) => Math.Abs(_f);
         public static int Abs(int _i) => Math.Abs(_i);
-        public static float Min(float _a, float _b) => Math.Min(_a, _b);
-        public static int Min(int _a, int _b) => Math.Min(_a, _b);
-        public static float Max(float _a, float _b) => Math.Max(_a, _b);
-        public static int Max(int _a, int _b) => Math.Max(_a, _b);
         public static float Clamp(float _v, float _min, float _max) => _v < _min ? _min : _v > _max ? _max : _v;
         public static int Clamp(int _v, int _min, int _max) => _v < _min ? _min : _v > _max ? _max : _v;
         public static float Clamp01(float _v) => Clamp(_v, 0f, 1f);
-        public static float Lerp(float _a, float _b, float _t) => _a + (_b - _a) * Clamp01(_t);
         public static float Atan2(float _y, float _x) => (float)Math.Atan2(_y, _x);
-        public static float Sqrt(float _f) => (float)Math.Sqrt(_f);
         public static float Sin(float _f) => (float)Math.Sin(_f);
         public static float Cos(float _f) => (float)Math.Cos(_f);
         public static int RoundToInt(float _f) => (int)Math.Round(_f);
-        public static int FloorToInt(float _f) => (int)Math.Floor(_f);
-        public static bool Approximately(float _a, float _b) => Math.Abs(_a - _b) < Math.Max(1e-6f * Math.Max(Math.Abs(_a), Math.Abs(_b)), 1e-6f);
     }
 
     public static class Random
