@@ -88,11 +88,6 @@ public class IAPManager : MonoBehaviour, IStoreListener
         onInitialized();
     }
 
-    public void OnInitializeFailed(InitializationFailureReason _error)
-    {
-        Debug.LogError("Store initialization failed: " + _error);
-    }
-
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs _purchaseEvent)
     {
         Product product = _purchaseEvent.purchasedProduct;

@@ -7,8 +7,6 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable }
 
-    public enum InitializationFailureReason { }
-
     public enum PurchaseFailureReason { PaymentDeclined }
 
     public enum PurchaseProcessingResult { Complete }
