@@ -18,7 +18,7 @@ public class AnalyticsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Logs a watched ad by placement: 0 interstitial, 2 double reward, 3 growth.
+    /// Logs a watched ad by placement: 0 interstitial, 1 save the cat, 2 double reward, 3 growth.
     /// </summary>
     public void AdWatchedFor(int _placement)
     {
@@ -27,6 +27,9 @@ public class AnalyticsManager : MonoBehaviour
         {
             case 0:
                 placementName = "interstitial";
+                break;
+            case 1:
+                placementName = "save the cat";
                 break;
             case 2:
                 placementName = "double reward";

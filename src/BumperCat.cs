@@ -158,7 +158,8 @@ public class BumperCat : MonoBehaviour
     }
 
     /// <summary>
-    /// Every match stat back to its base (playerName is left as it is).
+    /// Every match stat back to its base (playerName is left as it is); the cat's own sounds take
+    /// the sound toggle's volume.
     /// </summary>
     public void FactoryReset()
     {
@@ -175,6 +176,7 @@ public class BumperCat : MonoBehaviour
         UpdateBumperCatMass();
         UpdateBumperCatSpeed();
         rigidbodyRef.velocity = Vector3.zero;
+        catAS.volume = AudioManager.instance.GetSoundToggle() ? AudioManager.instance.GetSFXMaxVol() : 0f;
     }
 
     /// <summary>

@@ -346,7 +346,7 @@ public class GameManager : MonoBehaviour {
             return;
         }
 
-        string[] _loaded = _loadedDataToString.Split (spliter_stroke, StringSplitOptions.RemoveEmptyEntries);
+        string[] _loaded = _loadedDataToString.Split (spliter_stroke, StringSplitOptions.None);
         Array.Resize (ref _loaded, saveDataModel.Length);
         for (int i = 0; i < _loaded.Length; i++) {
             currentName = _loaded [0];
@@ -957,6 +957,8 @@ public class GameManager : MonoBehaviour {
         }
     }
     public void ConfirmToSaveCatWithAds(){
+        AdsManager.instance.ShowRewardedVideo();
+        AnalyticsManager.instance.AdWatchedFor (1);
         rematchAdWatched = true;
         onCountdown = false;
         saveCatCountdown = 0;
@@ -1580,7 +1582,7 @@ public class GameManager : MonoBehaviour {
     }
     private GameObject GetPooledNotificationObject(){
         for (int i = 0; i < notificationObjPool.Count; i++) {
-            if (!notificationObjPool [i].gameObject.activeInHierarchy) {
+            if (!notificationObjPool [i].gameObject.activeInHierarchy && !standByNotification.Contains (notificationObjPool [i])) {
                 return notificationObjPool [i].gameObject;
             }
         }

@@ -725,6 +725,7 @@ public class ShopManager : MonoBehaviour {
 	}
 
 	IEnumerator WatchAdEarnCoinCorou() {
+		AdsManager.instance.ShowRewardedVideo();
 		yield return new WaitForSeconds(0.5f);
 		watchAdEarnCoinAnimObj.SetActive(true);
 		yield return new WaitForSeconds(0.65f);

@@ -68,4 +68,29 @@ public class GameManagerTests : Play
         Assert.Contains("coinGetText: +55", screen);
         Assert.Contains("totalKillText: 2", screen);
     }
+
+    [Fact]
+    public void AnEmptyNameIsSavedAndLoadedFieldByField()
+    {
+        SavePlayer(_coin: 25);
+        Restart();
+        Cmd("set GameManager.nameInputField.text ");
+        G.SetName();
+        G.SaveData();
+        Restart();
+        Shows("coinAmountText: 25");
+        Assert.True(On(G.nameInputFieldEmptyIcon));
+    }
+
+    [Fact]
+    public void WaitingNoticesAreNotHandedOutAgain()
+    {
+        G.AddNotification(false, "Champ", "UNLOCKED");
+        G.AddNotification(false, "Rookie", "UNLOCKED");
+        G.StartCoroutine(G.ShowStandbyNotification());
+        Run(0.1f);
+        Shows(@"notiText: Champ\n<color=green>UNLOCKED</color>");
+        Run(2.5f);
+        Shows(@"notiText: Rookie\n<color=green>UNLOCKED</color>");
+    }
 }

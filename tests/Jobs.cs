@@ -149,6 +149,7 @@ public class Jobs : Play
         Shop.OnWatchAdToEarnCoin();
         Run(1.5f);
         Shows("coinAmountText: 50");
+        Assert.Equal(1, IronSource.Agent.rewardedVideosShown);
         IronSource.adsAvailable = false;
         Shop.OnWatchAdToEarnCoin();
         Run(1.5f);
@@ -296,6 +297,7 @@ public class Jobs : Play
         Run(1.6f);
         G.ConfirmToSaveCatWithAds();
         Run(1f);
+        Assert.Equal(1, IronSource.Agent.rewardedVideosShown);
         Assert.True(On(Player) && !Player.isEliminated);
         Assert.False(On(G.saveCatWatchAdPanel) || On(G.resultPanel));
     }
@@ -483,6 +485,7 @@ public class Jobs : Play
         Shows("played bgmPlayer: gameBGM");
         Cmd("set AudioManager.soundToggle.isOn false");
         StartMatch();
+        Assert.Equal(0f, Bots[0].catAS.volume);
         string[] screen = Show();
         Assert.Contains("played bgmPlayer: noBGM, mapBGM0", screen);
         Assert.Contains("played stingerPlayer: camIntroStinger", screen);
