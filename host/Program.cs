@@ -55,7 +55,10 @@ public static class Program
                 Engine.Run(Number(_words[1]));
                 return "ok";
             case "drag":
-                Drag(Number(_words[1]), Number(_words[2]));
+                Drag(Number(_words[1]), Number(_words[2]), _words.Length > 4 ? Number(_words[3]) : Screen.height / 2, _words.Length > 4 ? Number(_words[4]) : Screen.height / 2);
+                return "ok";
+            case "ads":
+                IronSource.adsAvailable = _words[1] == "on";
                 return "ok";
             case "key":
                 Input.PressKey(Enum.Parse<KeyCode>(_words[1], true));
@@ -160,15 +163,15 @@ public static class Program
     }
 
     /// <summary>
-    /// A finger drawn across the middle of the screen over 20 frames and lifted, then a second of
-    /// frames so the shop snaps.
+    /// A finger drawn across the screen (at mid height unless a y pair is given) over 20 frames and
+    /// lifted, then a second of frames so the shop snaps.
     /// </summary>
-    static void Drag(float _fromX, float _toX)
+    static void Drag(float _fromX, float _toX, float _fromY, float _toY)
     {
         for (int i = 0; i <= 21; i++)
         {
-            float x = _fromX + (_toX - _fromX) * Math.Min(i, 20) / 20;
-            Input.SetTouch(new Vector2(x, Screen.height / 2), i == 0 ? TouchPhase.Began : i > 20 ? TouchPhase.Ended : TouchPhase.Moved);
+            float t = Math.Min(i, 20) / 20f;
+            Input.SetTouch(new Vector2(_fromX + (_toX - _fromX) * t, _fromY + (_toY - _fromY) * t), i == 0 ? TouchPhase.Began : i > 20 ? TouchPhase.Ended : TouchPhase.Moved);
             Engine.Frame();
         }
         Input.ReleaseTouch();
@@ -210,6 +213,10 @@ public static class Program
         if (!string.IsNullOrEmpty(Application.openedURL) && Application.openedURL != shownUrl)
         {
             lines.Add("opened: " + (shownUrl = Application.openedURL));
+        }
+        if (IronSource.Agent.rewardedVideosShown + IronSource.Agent.interstitialsShown > 0)
+        {
+            lines.Add($"ads shown: {IronSource.Agent.rewardedVideosShown} rewarded, {IronSource.Agent.interstitialsShown} interstitial");
         }
         foreach (AudioSource source in all.SelectMany(_go => _go.GetComponents<AudioSource>()).Where(_s => _s.played.Count > 0))
         {

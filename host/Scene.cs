@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -156,9 +157,14 @@ public static class Scene
         Set(sm, "lineUpParent", Obj("lineUpParent").transform);
         Set(sm, "panelAnimName", AnimNames);
         Set(sm, "watchAdCoinAmount", 50);
-        var items = new[] { ("com.lifebelt.coinst1", IAPItem.IAPTYPE.COINS), ("com.lifebelt.starpack", IAPItem.IAPTYPE.ADS_AND_CATS),
-            ("com.lifebelt.allaccess", IAPItem.IAPTYPE.ALL_ACCESS), ("com.lifebelt.noads", IAPItem.IAPTYPE.ADS), ("com.lifebelt.cat", IAPItem.IAPTYPE.CAT) };
+        var items = new[] { ("com.lifebelt.coinst1", IAPItem.IAPTYPE.COINS, "$0.99"), ("com.lifebelt.starpack", IAPItem.IAPTYPE.ADS_AND_CATS, "$4.99"),
+            ("com.lifebelt.allaccess", IAPItem.IAPTYPE.ALL_ACCESS, "$9.99"), ("com.lifebelt.noads", IAPItem.IAPTYPE.ADS, "$2.99"), ("com.lifebelt.cat", IAPItem.IAPTYPE.CAT, "$1.99") };
         Set(sm, "IAPItems", items.Select(_i => new IAPItem { id = _i.Item1, iapType = (int)_i.Item2, multiplier = _i.Item2 == IAPItem.IAPTYPE.COINS ? 500 : 0 }).ToArray());
+        // The store's console holds each product's price (a test may have set its own first).
+        foreach (var item in items)
+        {
+            UnityPurchasing.prices.TryAdd(item.Item1, item.Item3);
+        }
 
         // AudioManager: the clips' arrays (single clips come from the filler).
         Set(am, "audioSettingsAnimName", AnimNames);

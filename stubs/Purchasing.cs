@@ -1,6 +1,7 @@
 // Stands in for the app store's billing (Unity IAP's listener API, namespace
-// UnityEngine.Purchasing). It answers unpaid: the store comes up at once with the products and no
-// prices, and every purchase is declined. Only a test's own code sets approvePurchases or testPrice.
+// UnityEngine.Purchasing). It answers unpaid: the store comes up at once with the products and the
+// prices its console holds (none unless the host's scene or a test sets them), and every purchase
+// is declined. Only a test's own code sets approvePurchases.
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
@@ -113,14 +114,14 @@ namespace UnityEngine.Purchasing
     {
         /// <summary>Test only: true makes every purchase succeed (ProcessPurchase).</summary>
         public static bool approvePurchases;
-        /// <summary>Test only: set before Initialize, the products come up with this price.</summary>
-        public static string testPrice;
+        /// <summary>The store's console: each product's price by id, read at Initialize.</summary>
+        public static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
 
         public static void Initialize(IStoreListener _listener, ConfigurationBuilder _builder)
         {
             Store store = new Store(_listener);
             foreach (string id in _builder.ids)
-                store.products.byId[id] = new Product(id, testPrice ?? string.Empty);
+                store.products.byId[id] = new Product(id, prices.GetValueOrDefault(id, string.Empty));
             _listener.OnInitialized(store, store);
         }
 

@@ -31,7 +31,9 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
+        private float fill = 1f;
+        /// <summary>Kept between 0 and 1, as the engine keeps it.</summary>
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 
     public class RawImage : Graphic

@@ -124,23 +124,22 @@ public class Jobs : Play
     public void J07_CoinPageShowsPricedContainersOnly()
     {
         Shop.OpenShopMenu(1);
-        Run(0.6f);
-        Assert.False(On(F<GameObject>(Shop, "watchAdEarnCoinContainer")));
-        Assert.False(On(F<GameObject>(Shop, "allAccessContainer")));
-        Shop.CloseSelectedShopMenu(1);
-        UnityPurchasing.testPrice = "$1.99";
-        Restart();
-        Shop.OpenShopMenu(1);
         Assert.False(G.getCoinButton.interactable);
         Run(0.6f);
         string[] screen = Show();
-        Assert.Contains("watchAdEarnCoinText: $1.99", screen);
-        Assert.Contains("starPackPriceText: $1.99", screen);
-        Assert.Contains("allAccessPriceText: $1.99", screen);
+        Assert.Contains("watchAdEarnCoinText: $0.99", screen);
+        Assert.Contains("starPackPriceText: $4.99", screen);
+        Assert.Contains("allAccessPriceText: $9.99", screen);
         Shop.CloseSelectedShopMenu(1);
         Assert.False(On(F<GameObject>(Shop, "coinPageUI")));
         Assert.False(On(F<GameObject>(Shop, "starPackContainer")));
         Assert.True(G.getCoinButton.interactable);
+        UnityPurchasing.prices["com.lifebelt.coinst1"] = UnityPurchasing.prices["com.lifebelt.allaccess"] = string.Empty;
+        Restart();
+        Shop.OpenShopMenu(1);
+        Run(0.6f);
+        Assert.False(On(F<GameObject>(Shop, "watchAdEarnCoinContainer")));
+        Assert.False(On(F<GameObject>(Shop, "allAccessContainer")));
     }
 
     [Fact]
@@ -150,7 +149,7 @@ public class Jobs : Play
         Run(1.5f);
         Shows("coinAmountText: 50");
         Assert.Equal(1, IronSource.Agent.rewardedVideosShown);
-        IronSource.adsAvailable = false;
+        Cmd("ads off");
         Shop.OnWatchAdToEarnCoin();
         Run(1.5f);
         Assert.True(On(G.noAdsWarningPanel));
@@ -273,6 +272,9 @@ public class Jobs : Play
         Assert.True(Player.transform.position.x > start.x + 1);
         Assert.Equal(90f, Player.transform.localEulerAngles.y, 1);
         Assert.Equal(0f, Player.rigidbodyRef.velocity.magnitude);
+        start = Player.transform.position;
+        Cmd("drag 540 540 900 100");
+        Assert.True(Player.transform.position.z < start.z - 1 && Math.Abs(Player.transform.position.x - start.x) < 0.01f);
         Vector3 cam = G.camFollowScriptRef.transform.position;
         Assert.True((cam - Player.transform.position - G.camFollowScriptRef.offset).magnitude < 0.01f);
     }

@@ -26,7 +26,7 @@ public abstract class Play : IDisposable
         IronSource.adsAvailable = true;
         IronSource.Agent.rewardedVideosShown = IronSource.Agent.interstitialsShown = 0;
         UnityPurchasing.approvePurchases = false;
-        UnityPurchasing.testPrice = null;
+        UnityPurchasing.prices.Clear();
         var n = UTNotifications.Manager.Instance;
         n.scheduled.Clear();
         n.badge = n.hideAllCount = 0;

@@ -31,10 +31,10 @@ public class ShopManagerTests : Play
     [Fact]
     public void IAPCatShowsThePackButtonOnlyWithAPrice()
     {
-        Assert.Equal(new[] { "unlockDescription: Buy this cat" }, Spotlight(8));
-        UnityPurchasing.testPrice = "$2.99";
+        Assert.Equal(new[] { "unlockDescription: Buy this cat", "unlockWithPackButton (button)", "unlockWithPackCostText: $1.99" }, Spotlight(8));
+        UnityPurchasing.prices["com.lifebelt.cat"] = string.Empty;
         Restart();
-        Assert.Equal(new[] { "unlockDescription: Buy this cat", "unlockWithPackButton (button)", "unlockWithPackCostText: $2.99" }, Spotlight(8));
+        Assert.Equal(new[] { "unlockDescription: Buy this cat" }, Spotlight(8));
     }
 
     [Fact]
