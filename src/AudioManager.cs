@@ -101,7 +101,7 @@ public class AudioManager : MonoBehaviour
     {
         string audioStr = string.Empty;
 
-        audioStr += sfxPlayer.volume.ToString() + "," + bgmPlayer.volume.ToString();
+        audioStr += sfxPlayer.volume.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + bgmPlayer.volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         PlayerPrefs.SetString("audio", audioStr);
     }
@@ -133,8 +133,8 @@ public class AudioManager : MonoBehaviour
         // The loop body does not use i and writes the same two values on every pass.
         for (int i = 0; i < dataSplitted.Length; i++)
         {
-            sfxPlayer.volume = loopSFXPlayer.volume = float.Parse(dataSplitted[0]);
-            bgmPlayer.volume = float.Parse(dataSplitted[1]);
+            sfxPlayer.volume = loopSFXPlayer.volume = float.Parse(dataSplitted[0], System.Globalization.CultureInfo.InvariantCulture);
+            bgmPlayer.volume = float.Parse(dataSplitted[1], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         // Only the toggles are synced from the loaded volumes. Setting isOn can also fire any

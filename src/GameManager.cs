@@ -415,7 +415,7 @@ public class GameManager : MonoBehaviour {
             UpdateNameUI ();
 
         } else {
-            currentName = nameInputField.text;
+            currentName = nameInputField.text.Replace ("|", string.Empty);
             UpdateNameUI ();
             SaveData ();
 
@@ -1190,7 +1190,7 @@ public class GameManager : MonoBehaviour {
         }
     }
     public void OnConfirmNameChange(string _name){
-        currentName = _name;
+        currentName = _name.Replace ("|", string.Empty);
         SaveData ();
     }
 

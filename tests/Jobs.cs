@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -40,6 +41,11 @@ public class Jobs : Play
         Assert.StartsWith("Kit|", Save("player"));
         Restart();
         Shows("mainMenuName: Kit");
+        // The save's field separator in a name.
+        Cmd("set GameManager.nameInputField.text Bo|b");
+        G.SetName();
+        Restart();
+        Shows("mainMenuName: Bob");
     }
 
     [Fact]
@@ -57,6 +63,19 @@ public class Jobs : Play
         Assert.False(F<Toggle>(Audio, "soundToggle").isOn);
         Assert.False(F<Toggle>(Audio, "musicToggle").isOn);
         Assert.Equal(0f, F<AudioSource>(Audio, "bgmPlayer").volume);
+        // A comma-decimal locale and a fractional music volume.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        PlayerPrefs.DeleteAll();
+        Restart();
+        Audio.bgmMaxVol = 0.5f;
+        Cmd("set AudioManager.musicToggle.isOn false");
+        Cmd("set AudioManager.musicToggle.isOn true");
+        Audio.ToggleAudioUI(false);
+        Restart();
+        CultureInfo.CurrentCulture = culture;
+        Assert.True(F<Toggle>(Audio, "musicToggle").isOn);
+        Assert.Equal((1f, 0.5f), (F<AudioSource>(Audio, "sfxPlayer").volume, F<AudioSource>(Audio, "bgmPlayer").volume));
     }
 
     [Fact]
