@@ -526,6 +526,7 @@ public class GameManager : MonoBehaviour {
         mainMenuExpBar.fillAmount = _currentExp / _nextExp;
         if (nextLevel >= rankDb.Length-1 && exp >= GetRankExpReq(nextLevel)) {
             expAmountText.text = string.Format ("{0}", "MAX");
+            mainMenuExpBar.fillAmount = 1;
         }
         rankNameText.text = GetRankName (currentLevel);
     }
@@ -771,7 +772,7 @@ public class GameManager : MonoBehaviour {
         }
 
         if (_availableTarget.Count > 0) {
-            rnd = new System.Random ();
+            rnd = rnd ?? new System.Random ();
             int _randTarget = rnd.Next (_availableTarget.Count);
 
             _target = _availableTarget [_randTarget];
@@ -845,7 +846,7 @@ public class GameManager : MonoBehaviour {
         }
     }
     public void GetRandomIdleTargetForEnemyBumperCat(BumperCat _currentBumperCat){
-        rnd = new System.Random ();
+        rnd = rnd ?? new System.Random ();
         int _randTarget = rnd.Next (inMatchSpawnPoint.Count);
         Transform _target = inMatchSpawnPoint [_randTarget];
         _currentBumperCat.SetIdleTarget (_target);
