@@ -99,9 +99,7 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     void SaveData()
     {
-        string audioStr = string.Empty;
-
-        audioStr += sfxPlayer.volume.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + bgmPlayer.volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        string audioStr = sfxPlayer.volume.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + bgmPlayer.volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         PlayerPrefs.SetString("audio", audioStr);
     }
@@ -112,13 +110,11 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     void LoadData()
     {
-        string dataToLoad = string.Empty;
-
-        dataToLoad = PlayerPrefs.GetString("audio");
+        string dataToLoad = PlayerPrefs.GetString("audio");
 
         if (dataToLoad == string.Empty)
         {
-            Debug.Log("PlayerPrefs for [" + "audio" + "] not found");
+            Debug.Log("PlayerPrefs for [audio] not found");
             sfxPlayer.volume = loopSFXPlayer.volume = sfxMaxVol;
             bgmPlayer.volume = bgmMaxVol;
 

@@ -74,10 +74,9 @@ public class CatManager : MonoBehaviour
     public void LoadData()
     {
         saveDataModel = new string[3];
-        string catPlayerPref = string.Empty;
         // With no saved id, the first catalogue cat is shown, so allBumperCatsDummy must not be
         // empty.
-        catPlayerPref = PlayerPrefs.GetString("lastcat");
+        string catPlayerPref = PlayerPrefs.GetString("lastcat");
         if (string.IsNullOrEmpty(catPlayerPref))
         {
             SetMainMenuCat(allBumperCatsDummy[0].id);
@@ -86,7 +85,6 @@ public class CatManager : MonoBehaviour
         {
             SetMainMenuCat(catPlayerPref);
         }
-        catPlayerPref = string.Empty;
         catPlayerPref = PlayerPrefs.GetString("cats");
         if (catPlayerPref == string.Empty)
         {
@@ -185,8 +183,7 @@ public class CatManager : MonoBehaviour
                 bcList.Add(allBumperCatsDummy[i]);
             }
         }
-        BumperCat[] returnArray = bcList.ToArray();
-        return returnArray;
+        return bcList.ToArray();
     }
     public BumperCat[] GetAllBumperCats()
     {
@@ -341,8 +338,7 @@ public class CatManager : MonoBehaviour
 
     private void LoadAlertData()
     {
-        string catPlayerPref = string.Empty;
-        catPlayerPref = PlayerPrefs.GetString("alert");
+        string catPlayerPref = PlayerPrefs.GetString("alert");
         // A missing or empty save leaves the alert list empty and the alert indicator untouched.
         if (catPlayerPref == string.Empty)
         {

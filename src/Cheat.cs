@@ -29,10 +29,9 @@ public class Cheat : MonoBehaviour
     {
         if (fpsText != null)
         {
-            float fps = 0;
             // Truncated to a whole number. For example, a 0.016 s frame reads as 62. A zero delta
             // would give infinity before the cast.
-            fps = (int)(1f / Time.unscaledDeltaTime);
+            float fps = (int)(1f / Time.unscaledDeltaTime);
             fpsText.text = "FPS: " + fps.ToString();
         }
     }
@@ -42,7 +41,7 @@ public class Cheat : MonoBehaviour
         cheatInterface.SetActive(_state);
         // Opening the panel clears the map overrides. Closing it grants the entered coin amount,
         // and it does so on every close.
-        if (_state == true)
+        if (_state)
         {
             mapIndex = -1;
             mapProgress = 0;

@@ -339,10 +339,9 @@ public class GameManager : MonoBehaviour {
     }
     public void LoadData(){
         saveDataModel = new string[14];
-        string _loadedDataToString = string.Empty;
-        _loadedDataToString = PlayerPrefs.GetString ("player");
+        string _loadedDataToString = PlayerPrefs.GetString ("player");
         if (_loadedDataToString == string.Empty) {
-            Debug.Log ("PlayerPrefs for [" + "player" + "] not found.");
+            Debug.Log ("PlayerPrefs for [player] not found.");
             return;
         }
 
@@ -370,9 +369,7 @@ public class GameManager : MonoBehaviour {
         Manager.Instance.SetBadge(0);
     }
     public void SaveData(){
-        string _flattenedDataString = string.Empty;
-
-        _flattenedDataString += currentName + 
+        string _flattenedDataString = currentName + 
                        "|" + coin.ToString () + 
                        "|" + currentLevel.ToString () +
                        "|" + exp.ToString () +
@@ -559,16 +556,12 @@ public class GameManager : MonoBehaviour {
     IEnumerator EarnCoinCorou(int _amount){
         AudioManager.instance.PlayCoinEndSFX ();
         var increasing =(float)_amount;
-        var rateOfIncrecing = (float)_amount;
-        var lastValue = (float)_amount;
+        var rateOfIncrecing = increasing * Time.deltaTime * 5;
         var originalCoin = (float)coin;
-        rateOfIncrecing = (float) increasing * Time.deltaTime * 5;
         while (increasing > 0) {
             increasing -= rateOfIncrecing;
-            lastValue += rateOfIncrecing;
             originalCoin += rateOfIncrecing;
             if (increasing < 0) {
-                lastValue += increasing;
                 originalCoin += increasing;
                 break;
             }
@@ -595,23 +588,19 @@ public class GameManager : MonoBehaviour {
     }
     IEnumerator EarnEXPCorou(int _amount){
         var increasing = (float)_amount;
-        var rateOfIncrecing = (float)_amount;
-        var lastValue = (float)_amount;
-        var originalExp = (float) (exp - GetRankExpReq (currentLevel));
-        float deduct = (float) (GetRankExpReq(nextLevel) - GetRankExpReq(currentLevel));
-        rateOfIncrecing = (float) increasing * Time.deltaTime * 5;
+        var rateOfIncrecing = increasing * Time.deltaTime * 5;
+        var originalExp = exp - GetRankExpReq (currentLevel);
+        float nextExp = GetRankExpReq(nextLevel) - GetRankExpReq(currentLevel);
         while (increasing > 0) {
             increasing -= rateOfIncrecing;
-            lastValue += rateOfIncrecing;
             originalExp += rateOfIncrecing;
 
             if (increasing < 0) {
-                lastValue += increasing;
                 originalExp += increasing;
                 break;
             }
 
-            expAmountText.text = string.Format("{0:F0}/{1}" ,originalExp, deduct);
+            expAmountText.text = string.Format("{0:F0}/{1}" ,originalExp, nextExp);
             yield return null;
         }
         exp += _amount;
@@ -1098,15 +1087,15 @@ public class GameManager : MonoBehaviour {
 
         CatManager.instance.UpdateDummyCatProgress (BumperCat.UNLOCKTYPE.PLAY);
         if (DailyMissionManager.instance.CheckTodayMissionType (DailyMissionManager.MISSIONTYPE.KILLPERMATCH) && !DailyMissionManager.instance.GetIsTodayMissionCompleted()) {
-            int _mainHp = DailyMissionManager.instance.GetTodayMission ().currentProgress;
-            int _maxHp = DailyMissionManager.instance.GetTodayMission ().maxProgress;
-            if (mainCharacterBumperCatRef.kill >= _maxHp) {
-                DailyMissionManager.instance.UpdateTodayMission (_maxHp);
-            } else if (mainCharacterBumperCatRef.kill > _mainHp) {
-                DailyMissionManager.instance.UpdateTodayMission (mainCharacterBumperCatRef.kill - _mainHp);
-                if (mainCharacterBumperCatRef.kill - _mainHp >= _maxHp) {
-                    DailyMissionManager.instance.UpdateTodayMission (-_mainHp);
-                    DailyMissionManager.instance.UpdateTodayMission (_maxHp);
+            int _currentProgress = DailyMissionManager.instance.GetTodayMission ().currentProgress;
+            int _maxProgress = DailyMissionManager.instance.GetTodayMission ().maxProgress;
+            if (mainCharacterBumperCatRef.kill >= _maxProgress) {
+                DailyMissionManager.instance.UpdateTodayMission (_maxProgress);
+            } else if (mainCharacterBumperCatRef.kill > _currentProgress) {
+                DailyMissionManager.instance.UpdateTodayMission (mainCharacterBumperCatRef.kill - _currentProgress);
+                if (mainCharacterBumperCatRef.kill - _currentProgress >= _maxProgress) {
+                    DailyMissionManager.instance.UpdateTodayMission (-_currentProgress);
+                    DailyMissionManager.instance.UpdateTodayMission (_maxProgress);
                 }
             }
         } else if (DailyMissionManager.instance.CheckTodayMissionType (DailyMissionManager.MISSIONTYPE.CATUSED) && DailyMissionManager.instance.UpdateCatUsed (mainCharacterBumperCatRef.id)) {
@@ -1425,7 +1414,7 @@ public class GameManager : MonoBehaviour {
 
         //* Showing and Acheiving Victory
         arrangedResultBumperCat.Clear();
-        arrangedResultBumperCat = inMatchBumperCat.OrderByDescending(BumperCat => BumperCat.deathOrder).ToList();
+        arrangedResultBumperCat = inMatchBumperCat.OrderByDescending(_cat => _cat.deathOrder).ToList();
         for (int i = 0; i < arrangedResultBumperCat.Count; i++) {
             if (arrangedResultBumperCat [i] == mainCharacterBumperCatRef) {
                 if (arrangedResultBumperCat [i].isMainCharacter) {
@@ -1454,7 +1443,6 @@ public class GameManager : MonoBehaviour {
             var _randX = UnityEngine.Random.Range(-1f, 1f);
             var _randY = UnityEngine.Random.Range(-1f, 1f);
             Vector2 _from = Vector2.zero;
-            Vector2 _to = Vector2.zero;
             switch(_rewardType) {
                 case 0:
                     _from = SwitchToRectTransform(coinBGRT, coinDestination);
@@ -1504,7 +1492,6 @@ public class GameManager : MonoBehaviour {
 
     private void CheckCurrentLevel(){
         var _tempLevel = currentLevel;
-        var _tempExp = exp;
         for (int i = 0; i < rankDb.Length; i++) {
             if (exp < rankDb [i].expReq) {
                 if (i == 0) {
@@ -1576,9 +1563,9 @@ public class GameManager : MonoBehaviour {
     private void NotificationObjectPooling(){
         notificationObjPool = new List<NotificationObject> ();
         for (int i = 0; i < 1; i++) {
-            GameObject _instantiatedFlyingReward = Instantiate (notificationPrefab, notificationPocket, false);
-            _instantiatedFlyingReward.SetActive (false);
-            notificationObjPool.Add (_instantiatedFlyingReward.GetComponent<NotificationObject>());
+            GameObject _instantiatedNotification = Instantiate (notificationPrefab, notificationPocket, false);
+            _instantiatedNotification.SetActive (false);
+            notificationObjPool.Add (_instantiatedNotification.GetComponent<NotificationObject>());
         }
     }
     private GameObject GetPooledNotificationObject(){
@@ -1589,10 +1576,10 @@ public class GameManager : MonoBehaviour {
         }
 
         if (expandPool) {
-            GameObject _instantiatedFlyingReward = Instantiate (notificationPrefab, notificationPocket);
-            _instantiatedFlyingReward.SetActive (false);
-            notificationObjPool.Add (_instantiatedFlyingReward.GetComponent<NotificationObject>());
-            return _instantiatedFlyingReward;
+            GameObject _instantiatedNotification = Instantiate (notificationPrefab, notificationPocket);
+            _instantiatedNotification.SetActive (false);
+            notificationObjPool.Add (_instantiatedNotification.GetComponent<NotificationObject>());
+            return _instantiatedNotification;
         }
         return null;
     }

@@ -119,14 +119,14 @@ public class ShopManager : MonoBehaviour {
 	//==========================
 
 	private void Awake() {
-		if (ShopManager.instance != null)
+		if (instance != null)
 		{
-			UnityEngine.Object.Destroy(this.gameObject);
+			Destroy(this.gameObject);
 			return;
 		}
 
-		ShopManager.instance = this;
-		UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
+		instance = this;
+		DontDestroyOnLoad(this.gameObject);
 	}
 
 	// Update is called once per frame
@@ -327,8 +327,8 @@ public class ShopManager : MonoBehaviour {
 
 		for (int p = 0; p < allCatsRef.Length; p++)
 		{
-			GameObject cat = UnityEngine.Object.Instantiate(allCatsRef[p].gameObject);
-			SetLayerRecursively(cat, 9);
+			GameObject cat = Instantiate(allCatsRef[p].gameObject);
+			SetLayerRecursively(cat, swipeLayer);
 			Transform catInstance = cat.transform;
 			BumperCat bumperCat = cat.GetComponent<BumperCat>();
 
@@ -797,19 +797,18 @@ public class ShopManager : MonoBehaviour {
 
 	//===============IAP RELATED===============
 	public void InitIAP() {
-		var builder = new System.Collections.Generic.List<IAPManager.BuilderProduct>();
-		List<IAPItem> iapItems = new List<IAPItem>(IAPItems);
-		foreach (IAPItem iapItem in iapItems) {
+		var builder = new List<IAPManager.BuilderProduct>();
+		foreach (IAPItem iapItem in IAPItems) {
 			if (!IsProductPurchased(iapItem.id))
 			{
 
 				if (iapItem.iapType < (int)IAPItem.IAPTYPE.COINS)
 				{
-					builder.Add(new IAPManager.BuilderProduct(iapItem.id, UnityEngine.Purchasing.ProductType.NonConsumable));
+					builder.Add(new IAPManager.BuilderProduct(iapItem.id, ProductType.NonConsumable));
 				}
 				else
 				{
-					builder.Add(new IAPManager.BuilderProduct(iapItem.id, UnityEngine.Purchasing.ProductType.Consumable));
+					builder.Add(new IAPManager.BuilderProduct(iapItem.id, ProductType.Consumable));
 				}
 			}
 			else
@@ -825,8 +824,7 @@ public class ShopManager : MonoBehaviour {
 	void LoadData()
 	{
 		purchasedIAPId.Clear();
-		string loadedData = string.Empty;
-		loadedData = PlayerPrefs.GetString("iapinventory");
+		string loadedData = PlayerPrefs.GetString("iapinventory");
 		if(loadedData == string.Empty)
 		{
 			Debug.Log("PlayerPrefs for [iapinventory] not found");
@@ -842,12 +840,12 @@ public class ShopManager : MonoBehaviour {
 
 	void SaveData()
 	{
-		string loadedData = string.Empty;
+		string dataToSave = string.Empty;
 		for(int a = 0; a < purchasedIAPId.Count; a++)
 		{
-			loadedData += purchasedIAPId[a] + "|";
+			dataToSave += purchasedIAPId[a] + "|";
 		}
-		PlayerPrefs.SetString("iapinventory", loadedData);
+		PlayerPrefs.SetString("iapinventory", dataToSave);
 	}
 
 	bool IsProductPurchased(string _iapId)
@@ -867,16 +865,15 @@ public class ShopManager : MonoBehaviour {
 	}
 
 	//On init 
-	void AddPrevPendingIAP(string _productId, UnityEngine.Purchasing.Product _product, Action _callback) {
+	void AddPrevPendingIAP(string _productId, Product _product, Action _callback) {
 		if (_productId == string.Empty) {
 			if (_callback != null)
 				_callback();
 			return;
 		}
 
-		IAPItem[] shopitems = IAPItems;
 		IAPItem picked = null;
-		foreach (IAPItem it in shopitems) {
+		foreach (IAPItem it in IAPItems) {
 			if (string.Equals(it.id, _productId)) {
 				picked = it;
 				break;
@@ -884,7 +881,7 @@ public class ShopManager : MonoBehaviour {
 		}
 
 		if (picked == null) {
-			Debug.LogError(String.Concat("Invalid product id ", _productId));
+			Debug.LogError("Invalid product id " + _productId);
 			if (_callback != null) {
 				_callback();
 			}
@@ -898,12 +895,12 @@ public class ShopManager : MonoBehaviour {
 	//MAIN METHOD OF IAP
 	public void BuyIAP(string _iapId) {
 		IAPItem thisIapData = GetIAPItem(_iapId);
-		IAPManager.instance.BuyProductID(thisIapData.id, delegate(bool bSucc, string strMsg, UnityEngine.Purchasing.Product product, Action actCb) {
+		IAPManager.instance.BuyProductID(thisIapData.id, delegate(bool bSucc, string strMsg, Product product, Action actCb) {
 			BuyResult(thisIapData, bSucc, product, strMsg, actCb);
 		});
 	}
 
-	void BuyResult(IAPItem _shopItem, bool _success, UnityEngine.Purchasing.Product _product, string _failMsg = "", Action _onSavedCB = null, bool _doScreens = true) {
+	void BuyResult(IAPItem _shopItem, bool _success, Product _product, string _failMsg = "", Action _onSavedCB = null, bool _doScreens = true) {
 		if (_shopItem == null || !_success) {
 			Debug.Log("Buying failed: " + _failMsg);
 			return;
@@ -912,8 +909,8 @@ public class ShopManager : MonoBehaviour {
 		switch (_shopItem.iapType) //category
 		{
 			case (int)IAPItem.IAPTYPE.CAT:
-				foreach (BumperCat allCat in CatManager.instance.GetBumperCatsWithIAP(_shopItem)) {
-					allCat.owned = 1;
+				foreach (BumperCat cat in CatManager.instance.GetBumperCatsWithIAP(_shopItem)) {
+					cat.owned = 1;
 				}
 
 				if (spotlightCat != null) {
@@ -938,15 +935,14 @@ public class ShopManager : MonoBehaviour {
 
 			case (int)IAPItem.IAPTYPE.ADS_AND_CATS:
 				purchasedIAPId.Add(_shopItem.id);
-				BumperCat[] ctAr;
-				ctAr = CatManager.instance.GetBumperCatsWithIAP(_shopItem);
-				for (int d = 0; d < ctAr.Length; d++) {
-					ctAr[d].owned = 1;
+				BumperCat[] cats = CatManager.instance.GetBumperCatsWithIAP(_shopItem);
+				for (int d = 0; d < cats.Length; d++) {
+					cats[d].owned = 1;
 
 					if (skinPageUI.activeInHierarchy)
 					{
 						for (int u = 0; u < shopCat.Length; u++) {
-							if (string.Compare(shopCat[u].iapID, ctAr[d].iapID) == 0) {
+							if (string.Compare(shopCat[u].iapID, cats[d].iapID) == 0) {
 								shopCat[u].owned = 1;
 								shopCat[u].ChangeMaterialColor(CatManager.instance.activeCatMatColor);
 								shopCat[u].EnableMaterialLerp();
@@ -955,7 +951,7 @@ public class ShopManager : MonoBehaviour {
 					}
 					else
 					{
-						CatManager.instance.AddCatToAlert(ctAr[d].id);
+						CatManager.instance.AddCatToAlert(cats[d].id);
 					}
 				}
 
@@ -973,27 +969,27 @@ public class ShopManager : MonoBehaviour {
 
 			case (int)IAPItem.IAPTYPE.ALL_ACCESS:
 				purchasedIAPId.Add(_shopItem.id);
-				ctAr = CatManager.instance.GetAllBumperCats();
-				for (int n = 0; n < ctAr.Length; n++) {
-					ctAr[n].owned = 1;
+				cats = CatManager.instance.GetAllBumperCats();
+				for (int n = 0; n < cats.Length; n++) {
+					cats[n].owned = 1;
 					if (skinPageUI.activeInHierarchy)
 					{
 						for (int l = 0; l < shopCat.Length; l++) {
-							if (string.Compare(shopCat[l].iapID, ctAr[n].iapID) == 0) {
+							if (string.Compare(shopCat[l].iapID, cats[n].iapID) == 0) {
 								shopCat[l].owned = 1;
 								shopCat[l].ChangeMaterialColor(CatManager.instance.activeCatMatColor);
 								shopCat[l].EnableMaterialLerp();
 							}
 						}
 
-						if (string.Compare(spotlightCat.id, ctAr[n].id) == 0)
+						if (string.Compare(spotlightCat.id, cats[n].id) == 0)
 						{
 							UpdateSpotlightCatInfo();
 						}
 					}
 					else
 					{
-						CatManager.instance.AddCatToAlert(ctAr[n].id);
+						CatManager.instance.AddCatToAlert(cats[n].id);
 					}
 				}
 				GameManager.instance.SetIntAds(1);
@@ -1010,12 +1006,12 @@ public class ShopManager : MonoBehaviour {
 		CatManager.instance.SaveData();
 
 		if (_product != null && _product.hasReceipt) {
-			String receipt = _product.receipt;
-			int si = receipt.IndexOf("\"Store\"") + 9;
-			String Store = receipt.Substring(si, receipt.IndexOf("\"", si) - si);
+			string receipt = _product.receipt;
+			int storeStart = receipt.IndexOf("\"Store\"") + 9;
+			string store = receipt.Substring(storeStart, receipt.IndexOf("\"", storeStart) - storeStart);
 			if (Debug.isDebugBuild) {
 				Debug.Log(_product.receipt);
-				Debug.Log("Store " + Store);
+				Debug.Log("Store " + store);
 			}
 		}
 		else {
@@ -1057,9 +1053,9 @@ public class ShopManager : MonoBehaviour {
 			IAPItem iapData = GetIAPItem(purchasedIAPId[a]);
 			if (iapData.iapType == (int)IAPItem.IAPTYPE.CAT)
 			{
-				foreach (BumperCat all in CatManager.instance.GetBumperCatsWithIAP(iapData))
+				foreach (BumperCat cat in CatManager.instance.GetBumperCatsWithIAP(iapData))
 				{
-					all.owned = 1;
+					cat.owned = 1;
 				}
 			}
 			else if (iapData.iapType == (int)IAPItem.IAPTYPE.ADS){
@@ -1067,17 +1063,17 @@ public class ShopManager : MonoBehaviour {
 			}
 			else if(iapData.iapType == (int)IAPItem.IAPTYPE.ADS_AND_CATS)
 			{
-				foreach (BumperCat all in CatManager.instance.GetBumperCatsWithIAP(iapData))
+				foreach (BumperCat cat in CatManager.instance.GetBumperCatsWithIAP(iapData))
 				{
-					all.owned = 1;
+					cat.owned = 1;
 				}
 				GameManager.instance.SetIntAds(1);
 			}
 			else if (iapData.iapType == (int)IAPItem.IAPTYPE.ALL_ACCESS)
 			{
-				foreach(BumperCat all in CatManager.instance.GetAllBumperCats())
+				foreach(BumperCat cat in CatManager.instance.GetAllBumperCats())
 				{
-					all.owned = 1;
+					cat.owned = 1;
 				}
 				GameManager.instance.SetIntAds(1);
 			}
