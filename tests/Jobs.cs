@@ -7,12 +7,12 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job (design.md, "Jobs"), driven as the host's commands drive the game.
+/// One test for each thing a player does, driven as the host's commands drive the game.
 /// </summary>
 public class Jobs : Play
 {
     [Fact]
-    public void J01_StartLoadsTheSavesIntoTheMainMenu()
+    public void StartLoadsTheSavesIntoTheMainMenu()
     {
         SavePlayer(_name: "Kit", _coin: 250, _exp: 120, _map: 1);
         Restart();
@@ -29,7 +29,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J02_RenameSavesANameButNotAnEmptyOne()
+    public void RenameSavesANameButNotAnEmptyOne()
     {
         Cmd("set GameManager.nameInputField.text Kit");
         G.SetName();
@@ -49,7 +49,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J03_SoundSettingsAreSavedOnCloseAndRestored()
+    public void SoundSettingsAreSavedOnCloseAndRestored()
     {
         Audio.ToggleAudioUI(true);
         Shows("audioSettingsUI (panel)");
@@ -79,7 +79,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J04_SwipingTheShopShowsEachCatAndCloseClearsItsAlert()
+    public void SwipingTheShopShowsEachCatAndCloseClearsItsAlert()
     {
         Cats.AddCatToAlert("CAT_1");
         Shop.OpenShopMenu(0);
@@ -104,7 +104,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J05_UnlockWithCoinsSpendsThemOrOpensTheCoinPage()
+    public void UnlockWithCoinsSpendsThemOrOpensTheCoinPage()
     {
         Shop.OpenShopMenu(0);
         Cmd("drag 800 200");
@@ -122,7 +122,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J06_EquipChangesTheMenuCatAndKeepsIt()
+    public void EquipChangesTheMenuCatAndKeepsIt()
     {
         PlayerPrefs.SetString("cats", "CAT_1,0,1|");
         Restart();
@@ -140,7 +140,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J07_CoinPageShowsPricedContainersOnly()
+    public void CoinPageShowsPricedContainersOnly()
     {
         Shop.OpenShopMenu(1);
         Assert.False(G.getCoinButton.interactable);
@@ -162,7 +162,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J08_AdCoinsOrTheNoAdsWarning()
+    public void AdCoinsOrTheNoAdsWarning()
     {
         Shop.OnWatchAdToEarnCoin();
         Run(1.5f);
@@ -176,7 +176,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J09_DeclinedPurchaseGrantsNothingApprovedAllAccessGrantsAll()
+    public void DeclinedPurchaseGrantsNothingApprovedAllAccessGrantsAll()
     {
         Shop.BuyIAP("com.lifebelt.allaccess");
         Assert.Equal(0, Cats.GetBumperCatWithId("CAT_7").owned);
@@ -191,7 +191,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J10_RestoreGrantsWhatTheSavedInventoryHolds()
+    public void RestoreGrantsWhatTheSavedInventoryHolds()
     {
         UnityPurchasing.approvePurchases = true;
         Shop.BuyIAP("com.lifebelt.noads");
@@ -209,7 +209,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J11_GrowthAdGrowsTheCatOnceForTheMatch()
+    public void GrowthAdGrowsTheCatOnceForTheMatch()
     {
         G.OnAdGrowthButton();
         Assert.False(On(G.adGrowthButton));
@@ -224,7 +224,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J12_PlayAMatchToAWinAndEarnTheRewards()
+    public void PlayAMatchToAWinAndEarnTheRewards()
     {
         G.OnStartButton();
         Run(2.3f);
@@ -259,7 +259,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J13_BumpsPointsAndTheCriticalHitRetarget()
+    public void BumpsPointsAndTheCriticalHitRetarget()
     {
         StartMatch();
         BumperCat a = Bots[0], b = Bots[1], c = Bots[2];
@@ -283,7 +283,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J14_JoystickSteersTheCatAndTheCameraFollows()
+    public void JoystickSteersTheCatAndTheCameraFollows()
     {
         StartMatch();
         Vector3 start = Player.transform.position;
@@ -299,7 +299,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J15_FallingOffOffersTheSaveDeclineLosesConfirmRevives()
+    public void FallingOffOffersTheSaveDeclineLosesConfirmRevives()
     {
         StartMatch();
         BumperCat bot = Bots[0];
@@ -324,7 +324,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J16_DoubleRewardWithAnAd()
+    public void DoubleRewardWithAnAd()
     {
         StartMatch();
         Lose();
@@ -341,7 +341,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J17_InterstitialAfterAnEvenMatchCountButNotTheFirstSinceLaunch()
+    public void InterstitialAfterAnEvenMatchCountButNotTheFirstSinceLaunch()
     {
         SavePlayer(_played: 2);
         Restart();
@@ -357,7 +357,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J18_RankUpShowsTheLevelPanelAndUnlocksRankCats()
+    public void RankUpShowsTheLevelPanelAndUnlocksRankCats()
     {
         G.EarnExp(120);
         Run(1f);
@@ -372,7 +372,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J19_RateShowsAtTheSetMatchCountAndOpensTheStore()
+    public void RateShowsAtTheSetMatchCountAndOpensTheStore()
     {
         SavePlayer(_played: 2);
         Restart();
@@ -389,7 +389,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J20_BackKeyOpensQuitOrClosesTheOpenPanel()
+    public void BackKeyOpensQuitOrClosesTheOpenPanel()
     {
         Cmd("key Escape");
         Assert.True(On(G.quitGamePanel));
@@ -415,7 +415,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J21_ADayCatUnlocksAtStartWithNoticeAndAlert()
+    public void ADayCatUnlocksAtStartWithNoticeAndAlert()
     {
         SavePlayer(_playTime: DateTime.UtcNow.AddMinutes(-1).ToString());
         Restart();
@@ -427,7 +427,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J22_DailyMissionProgressesFromMatchesAndPaysOnce()
+    public void DailyMissionProgressesFromMatchesAndPaysOnce()
     {
         PlayerPrefs.SetString("daily", Today + "|3|1|0|");
         Restart();
@@ -446,7 +446,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J23_DaysPlayedRemindersAndTheBadgeClearedOnResume()
+    public void DaysPlayedRemindersAndTheBadgeClearedOnResume()
     {
         var n = UTNotifications.Manager.Instance;
         Assert.Equal("1", PlayerField(6));
@@ -464,7 +464,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J24_WinningTheLastMapPaysTheGrandPrix()
+    public void WinningTheLastMapPaysTheGrandPrix()
     {
         SavePlayer(_played: 1, _map: 1);
         Restart();
@@ -479,7 +479,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J25_CheatPanelOverridesMapGivesCoinsAndClearsData()
+    public void CheatPanelOverridesMapGivesCoinsAndClearsData()
     {
         Cheat cheat = Cheat.instance;
         cheat.ToggleCheatInterface(true);
@@ -501,7 +501,7 @@ public class Jobs : Play
     }
 
     [Fact]
-    public void J26_MusicSoundsAndTheRelay()
+    public void MusicSoundsAndTheRelay()
     {
         Shows("played bgmPlayer: gameBGM");
         Cmd("set AudioManager.soundToggle.isOn false");
